@@ -1,0 +1,7 @@
+public enum BeatValue
+{
+    None = 0,
+    QuarterBeat,
+    HalfBeat,
+    WholeBeat
+}
