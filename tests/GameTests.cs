@@ -137,7 +137,7 @@ public class PlayerTests : SceneTest
 		Assert.Same(Get<SelectedGameObject>("Player").badTrailGradient, Get<TrailRenderer>("Trail").colorGradient);
 		Assert.True(Go("MiscSounds").GetComponents<AudioSource>()[3].isPlaying);
 		Frames(1);
-		Assert.True(prism.GetComponent<MeshCollider>().isTrigger);
+		Assert.True(prism.GetComponent<MeshCollider>().isTrigger && prism.GetComponent<MeshCollider>().convex);
 		Assert.Equal(0, prism.GetComponent<MeshRenderer>().material.color.a);
 		Frames(45);
 		Assert.InRange(prism.GetComponent<MeshRenderer>().material.color.a, 0.95f, 1f);
@@ -296,9 +296,10 @@ public class EnemyTests : SceneTest
 		while (!Enemies().Any(e => e.transform.position.z > -2.5f) || !Enemies().Any(e => e.transform.position.z < -4))
 			Frames(1);
 		ClickOnBeat(Stereo[0], Stereo[1], Stereo[2], Stereo[0]);
+		Dictionary<GameObject, Bounds> boxes = Enemies().ToDictionary(e => e, e => e.GetComponent<BoxCollider>().bounds);
 		Frames(1);
 		Bounds prism = Engine.objects.Last(o => o.GetComponent<MeshCollider>() != null).GetComponent<MeshCollider>().bounds;
-		ILookup<bool, GameObject> inside = Enemies().ToLookup(e => e.GetComponent<BoxCollider>().bounds.Intersects(prism));
+		ILookup<bool, GameObject> inside = boxes.Keys.ToLookup(e => boxes[e].Intersects(prism));
 		Assert.NotEmpty(inside[true]);
 		Assert.NotEmpty(inside[false]);
 		Assert.All(inside[true], e => Assert.True(e.GetComponentInChildren<Animator>().GetBool("toDance")));

@@ -212,7 +212,7 @@ namespace UnityEngine
 		// The mouse button goes down at this screen point in the next frame.
 		public static void Click(int button, Vector3 position)
 		{
-			Input.button = button;
+			Input.down[button] = true;
 			Input.mousePosition = position;
 		}
 
@@ -223,7 +223,7 @@ namespace UnityEngine
 				Kill(go);
 			time = 0;
 			touching.Clear();
-			Input.button = -1;
+			Array.Clear(Input.down);
 		}
 
 		public static void Frame(float dt)
@@ -248,7 +248,7 @@ namespace UnityEngine
 			foreach (Coroutine coroutine in coroutines.Where(c => c.wake <= time).ToList())
 				if (coroutines.Contains(coroutine))
 					Step(coroutine);
-			Input.button = -1;
+			Array.Clear(Input.down);
 			foreach (GameObject go in objects.Where(o => o.destroyAt <= time).ToList())
 				Kill(go);
 		}

@@ -145,9 +145,9 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		internal static int button = -1;
+		internal static bool[] down = new bool[3];
 		public static Vector3 mousePosition { get; internal set; }
-		public static bool GetMouseButtonDown(int button) => Input.button == button;
+		public static bool GetMouseButtonDown(int button) => down[button];
 	}
 
 	public static class Debug
