@@ -246,8 +246,7 @@ namespace UnityEngine
 			foreach (MonoBehaviour script in Components().OfType<MonoBehaviour>().Where(c => c.state == 2))
 				script.Send("Update");
 			foreach (Coroutine coroutine in coroutines.Where(c => c.wake <= time).ToList())
-				if (coroutines.Contains(coroutine))
-					Step(coroutine);
+				Step(coroutine);
 			Array.Clear(Input.down);
 			foreach (GameObject go in objects.Where(o => o.destroyAt <= time).ToList())
 				Kill(go);
@@ -267,9 +266,12 @@ namespace UnityEngine
 			List<Collider> colliders = Components().OfType<Collider>().ToList();
 			HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
 			foreach (Collider a in colliders.Where(c => c.isTrigger))
+			{
+				Bounds box = a.bounds;
 				foreach (Collider b in colliders)
-					if (a.gameObject != b.gameObject && (a.GetComponent<Rigidbody>() ?? b.GetComponent<Rigidbody>()) != null && a.bounds.Intersects(b.bounds))
+					if (a.gameObject != b.gameObject && (a.GetComponent<Rigidbody>() ?? b.GetComponent<Rigidbody>()) != null && box.Intersects(b.bounds))
 						now.Add((a, b));
+			}
 			foreach ((Collider a, Collider b) in now.Except(touching))
 			{
 				foreach (MonoBehaviour script in a.gameObject.GetComponents<MonoBehaviour>())
