@@ -187,6 +187,7 @@ public class PlayerTests : SceneTest
 			Assert.Equal(tilesAtHit[hit - 1], tiles());
 			Assert.Equal(hit < 3 ? "speaker" : "speakerDiscoL", speaker.material.name);
 		}
+		ClickOnBeat(Stereo[0], Stereo[1], Stereo[2], Stereo[0]);
 		HashSet<string> disco = new HashSet<string>();
 		for (int beat = 0; beat < 2; beat++)
 		{

@@ -91,7 +91,8 @@ public class FeverManager : MonoBehaviour
 	{
 		for(int i = 0; i < parallelObjects.Length; i++)
 		{
-			prevParallelMaterials[i] = parallelObjects[i].GetComponent<Renderer>().material;
+			if(!isDiscoTiles)
+				prevParallelMaterials[i] = parallelObjects[i].GetComponent<Renderer>().material;
 			parallelObjects[i].GetComponent<Renderer>().material = parallelMaterials[i];
 		}
 	}
