@@ -106,7 +106,7 @@ public class FeverManager : MonoBehaviour
 		}
 	}
 
-	public void CalllHit()
+	public void CallHit()
 	{
 		MiscSounds.instance.PlayPrismComplete ();
 		counter++;

@@ -48,7 +48,7 @@ public class InputController : MonoBehaviour
 						{
 							raveTri.addTriangles ();
 							selectedGameObject.ResetTrailEffect();
-							fever.CalllHit();
+							fever.CallHit();
 						}
 					}
 					else if(!raveTri.isStorageFull())
