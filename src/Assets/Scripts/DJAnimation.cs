@@ -14,7 +14,7 @@ public class DJAnimation : MonoBehaviour {
 		anim.SetInteger ("ComboNum",1);
 	}
 
-	public void SetDJWMediumDance()
+	public void SetDJMediumDance()
 	{
 		anim.SetInteger ("ComboNum",2);
 	}
