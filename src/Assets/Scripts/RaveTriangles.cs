@@ -85,32 +85,32 @@ public class RaveTriangles : MonoBehaviour
         // Clear the mesh first.
         mesh.Clear();
         Vector3 n = Vector3.Cross(storedPoints[1] - storedPoints[0], storedPoints[2] - storedPoints[0]);
-        Vector3 [] storedPoints2 = new Vector3[3];
+        Vector3 [] floorPoints = new Vector3[3];
 
         for(int i = 0; i < 3; i ++) {
-            storedPoints2[i] = new Vector3(storedPoints[i].x, 0, storedPoints[i].z);
+            floorPoints[i] = new Vector3(storedPoints[i].x, 0, storedPoints[i].z);
         }
         if(n.y < 0) {
             mesh.vertices = new Vector3[] {
                 storedPoints[2], storedPoints[1], storedPoints[0],
-                storedPoints[0], storedPoints[1], storedPoints2[1],
-                storedPoints2[1], storedPoints2[0], storedPoints[0],
-                storedPoints2[2], storedPoints2[1], storedPoints[1],
-                storedPoints2[2], storedPoints[1], storedPoints[2],
-                storedPoints2[2], storedPoints[2], storedPoints[0],
-                storedPoints2[2], storedPoints[0], storedPoints2[0],
-                storedPoints2[0], storedPoints2[1], storedPoints2[2],
+                storedPoints[0], storedPoints[1], floorPoints[1],
+                floorPoints[1], floorPoints[0], storedPoints[0],
+                floorPoints[2], floorPoints[1], storedPoints[1],
+                floorPoints[2], storedPoints[1], storedPoints[2],
+                floorPoints[2], storedPoints[2], storedPoints[0],
+                floorPoints[2], storedPoints[0], floorPoints[0],
+                floorPoints[0], floorPoints[1], floorPoints[2],
             };
         } else { 
             mesh.vertices = new Vector3[] {
                 storedPoints[0], storedPoints[1], storedPoints[2],
-                storedPoints[0], storedPoints2[1], storedPoints[1],
-                storedPoints2[1], storedPoints[0], storedPoints2[0],
-                storedPoints2[2], storedPoints[1], storedPoints2[1],
-                storedPoints2[2], storedPoints[2], storedPoints[1],
-                storedPoints2[2], storedPoints[0], storedPoints[2],
-                storedPoints2[2], storedPoints2[0], storedPoints[0],
-                storedPoints2[0], storedPoints2[2], storedPoints2[1]
+                storedPoints[0], floorPoints[1], storedPoints[1],
+                floorPoints[1], storedPoints[0], floorPoints[0],
+                floorPoints[2], storedPoints[1], floorPoints[1],
+                floorPoints[2], storedPoints[2], storedPoints[1],
+                floorPoints[2], storedPoints[0], storedPoints[2],
+                floorPoints[2], floorPoints[0], storedPoints[0],
+                floorPoints[0], floorPoints[2], floorPoints[1]
             };
         }
 
