@@ -38,9 +38,9 @@ public class RemoveThings : MonoBehaviour
     {
         currExpiry -= Time.deltaTime;
         if(clouds != null) {
-            var clouderino = clouds.colorOverLifetime;
+            var colorOverLifetime = clouds.colorOverLifetime;
             grad.SetKeys(grad.colorKeys, new GradientAlphaKey[] { new GradientAlphaKey(currExpiry/expiry, 0.0f), new GradientAlphaKey(currExpiry/expiry, 1.0f) });
-            clouderino.color = grad;
+            colorOverLifetime.color = grad;
         } else if(myMesh != null) {
             alpha = (currExpiry)/expiry;
             myMesh.material.color = new Vector4(myMesh.material.color.r, myMesh.material.color.g, myMesh.material.color.b, alpha);
